@@ -118,15 +118,19 @@ namespace Agilent.N5530S
         }
 
         /// <summary>
-        /// Unlike the other Read methods, this one never checks ResultError or records an error; it
-        /// returns whatever DerivedValue gives, and the initial sentinel is always overwritten.
+        /// Aborts any running measurement, runs PM with this setup and returns the deviation in the
+        /// chosen unit, or INVALIDRESULT after recording the error message.
         /// </summary>
         public double Read()
         {
-            double ret = -999999999.0;
+            double ret = CEnumConvert.INVALIDRESULT;
             meas.Abort();
             meas.MeasurePM(setup);
-            ret = meas.MeasurementResult.DerivedValue(CEnumConvert.ToIn(unit));
+            Result res = meas.MeasurementResult;
+            if (res.ResultError)
+                CEnumConvert.SetMeasError(res.Exception.Message);
+            else
+                ret = res.DerivedValue(CEnumConvert.ToIn(unit));
             return ret;
         }
         public void SetDefault()

@@ -20,7 +20,7 @@ namespace GelatoGUI
         };
 
         /// <summary>
-        /// The steps of a batch file; a file that holds none throws SerializationException.
+        /// The steps of a batch file; a file that is no list of steps throws SerializationException.
         /// </summary>
         public ArrayList LoadStateFromXML(string file)
         {

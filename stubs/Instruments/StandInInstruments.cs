@@ -78,7 +78,7 @@ namespace Instruments
                         new Thread(() => Serve(client, settings, answer)) { IsBackground = true }.Start();
                     }
                 }
-                catch (SocketException)
+                catch (Exception e) when (e is SocketException || e is InvalidOperationException)
                 {
                     // stopped
                 }
@@ -108,9 +108,9 @@ namespace Instruments
                             settings[line.Substring(0, space)] = line.Substring(space + 1);
                 }
             }
-            catch (IOException)
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException)
             {
-                // the connection was closed
+                // the connection was closed, or the stand-in stopped
             }
             client.Close();
         }

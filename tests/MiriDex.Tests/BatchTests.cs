@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using Xunit;
 
@@ -45,19 +46,22 @@ namespace MiriDex.Tests
         public void BatchAbortEndsTheRunAndKeepsWhatWasMeasured()
         {
             string batch = Path.GetTempFileName(), results = Path.GetTempFileName();
-            File.WriteAllText(batch, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "batch.xml"))
-                .Replace("<Setup i:type=\"CDirectFreqSetup\" />",
-                    "<Setup i:type=\"CDirectFreqSetup\"><Auto>OnOffOFF</Auto><Time>5</Time></Setup>"));
-            using (Rig rig = new Rig())
+            string am = "<BatchStep><Setup i:type='CDemodLevelSetup' /><Type>AMDepth</Type></BatchStep>";
+            File.WriteAllText(batch, "<ArrayOfBatchStep xmlns='http://schemas.datacontract.org/2004/07/Agilent.N5530S'"
+                + " xmlns:i='http://www.w3.org/2001/XMLSchema-instance'>" + am
+                + "<BatchStep><Setup i:type='CDirectFreqSetup'><Auto>OnOffOFF</Auto><Time>5</Time></Setup>"
+                + "<Type>FrequencyCounter</Type></BatchStep>" + am + "</ArrayOfBatchStep>");
+            using (Rig rig = new Rig(signal => { signal.Modulation = "AM"; signal.Depth = 30; }))
             {
+                ManualResetEventSlim counting = rig.Measuring(2);
                 Stopwatch watch = Stopwatch.StartNew();
                 rig.Measurement.BatchMeasure(batch);
-                System.Threading.Thread.Sleep(300);
+                Assert.True(counting.Wait(5000));
                 rig.Measurement.BatchAbort();
                 rig.Measurement.BatchResult(results);
                 Assert.True(watch.ElapsedMilliseconds < 3000);
             }
-            Assert.Equal(new[] { "" }, Lines(results));
+            Assert.Equal(new[] { "AM Depth".PadRight(35) + "30 %" }, Lines(results));
             File.Delete(batch);
         }
 
@@ -65,7 +69,7 @@ namespace MiriDex.Tests
         {
             string text = XElement.Load(file).Value;
             File.Delete(file);
-            return text.Split('\n').Select(line => line.TrimEnd('\r')).Where(line => line != "").DefaultIfEmpty("").ToArray();
+            return text.Split('\n').Select(line => line.TrimEnd('\r')).Where(line => line != "").ToArray();
         }
     }
 }

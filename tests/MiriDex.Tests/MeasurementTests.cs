@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Agilent.N5530S;
 using Xunit;
@@ -113,13 +114,16 @@ namespace MiriDex.Tests
             {
                 IMiriDexFrequencyCounter counter = rig.Measurement.FrequencyCounter;
                 counter.GateTimeAuto = false;
-                counter.GateTimeLength = 5;
+                counter.GateTimeLength = 2;
+                ManualResetEventSlim measuring = rig.Measuring(1);
                 Task<double> read = Task.Run(() => counter.Read());
-                Assert.NotSame(read, await Task.WhenAny(read, Task.Delay(300)));
+                Assert.True(measuring.Wait(5000));
                 rig.Measurement.Abort();
-                Assert.Same(read, await Task.WhenAny(read, Task.Delay(2000)));
+                Assert.Same(read, await Task.WhenAny(read, Task.Delay(500)));
                 Assert.Equal(Rig.Invalid, await read);
                 Assert.Equal("Measurement aborted", rig.Measurement.Status.MeasureError);
+                // The aborted query's late answer is dropped, not taken for the next one.
+                Assert.Equal(-10, rig.Measurement.TunedRFLevel.Read());
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Agilent.N5530S;
 using Instruments;
 using Xunit;
@@ -34,6 +35,21 @@ namespace MiriDex.Tests
         public IMiriDexMeasurement Measurement
         {
             get { return App.Measurement; }
+        }
+
+        /// <summary>
+        /// Set once the count-th measurement from now has started.
+        /// </summary>
+        public ManualResetEventSlim Measuring(int count)
+        {
+            ManualResetEventSlim started = new ManualResetEventSlim();
+            App.Measurement.Status.PositiveMask = MiriDexStatusBitsEnum.MiriDexStatusBitsMeasuring;
+            ((MiriDexStatus)App.Measurement.Status).PositiveEvent += status =>
+            {
+                if (--count == 0)
+                    started.Set();
+            };
+            return started;
         }
 
         public static string Address(int port)

@@ -23,7 +23,7 @@ namespace Instruments
         public double Distortion;           // modulation distortion, %
         public double ExternalReference;    // the reference wired to the analyzer, Hz; 0 for none
 
-        // The analyzer finds the carrier within this distance of a manual tuned frequency.
+        // The analyzer finds the carrier within this distance of a manually tuned frequency.
         const double CaptureHz = 10e3;
 
         private readonly Dictionary<string, string> analyzer = new Dictionary<string, string>();
@@ -132,7 +132,7 @@ namespace Instruments
                 case "FREQ?":
                     return Number(Tuned());
             }
-            if (Math.Abs(Tuned() - Carrier) > CaptureHz)
+            if (!SignalFound())
                 return "ERR no signal at " + Number(Tuned()) + " Hz";
             switch (query)
             {
@@ -161,7 +161,7 @@ namespace Instruments
             List<string> words = new List<string>();
             if (!aligned)
                 words.Add("ALIGN");
-            if (Math.Abs(Tuned() - Carrier) > CaptureHz)
+            if (!SignalFound())
                 words.Add("LOW");
             if (Text(analyzer, "POW:RANG:AUTO") == "OFF" && Power > Setting(analyzer, "POW:RANG", 0))
                 words.Add("HIGH");
@@ -195,6 +195,11 @@ namespace Instruments
         double Tuned()
         {
             return Text(analyzer, "FREQ:MODE") == "MAN" ? Setting(analyzer, "FREQ", 0) : Carrier;
+        }
+
+        bool SignalFound()
+        {
+            return Math.Abs(Tuned() - Carrier) <= CaptureHz;
         }
 
         /// <summary>

@@ -182,13 +182,14 @@ namespace Agilent.N5530S
         }
 
         /// <summary>
-        /// Takes the flags among reported from the instrument's "STAT?" answer.
+        /// Takes the flags among reported from the instrument's "STAT?" answer; a measurement's poll
+        /// ends when that measurement is aborted.
         /// </summary>
-        void Poll(InstrumentLink link, EngineStatus reported)
+        void Poll(InstrumentLink link, EngineStatus reported, CancellationToken aborted = default(CancellationToken))
         {
             if (link == null)
                 return;
-            string[] words = link.Query("STAT?").Split(',');
+            string[] words = link.Query("STAT?", aborted).Split(',');
             EngineStatus now = 0;
             for (int i = 0; i < StatusWords.Length; i++)
             {
@@ -326,7 +327,7 @@ namespace Agilent.N5530S
 
         /// <summary>
         /// RF power from the power meter, corrected by the table's cal factor at the tuned
-        /// frequency.
+        /// frequency; its status is read before the query, as on the analyzer.
         /// </summary>
         public void MeasurePower(CRFPowerSetup setup)
         {
@@ -334,15 +335,16 @@ namespace Agilent.N5530S
             {
                 link.Send("AVER:AUTO " + OnOffText(setup.Auto == OnOff.OnOffON));
                 link.Send("AVER:COUN " + setup.Count);
+                Poll(link, PowerMeterReported, abort.Token);
                 double dBm = Number(link.Query("MEAS:POW?", abort.Token));
-                Poll(link, PowerMeterReported);
                 return dBm - 10 * Math.Log10(CalTable.FactorAt(Frequency) / 100);
             });
         }
 
         /// <summary>
-        /// Sends the reference, tuning and range, then the setup, then the query; with auto tuning
-        /// Frequency takes the carrier the analyzer found.
+        /// Sends the reference, tuning and range, then the setup, reads the analyzer's status before
+        /// MeasureError can be raised, then the query; with auto tuning Frequency takes the carrier
+        /// the analyzer found.
         /// </summary>
         void MeasureOnAnalyzer(MeasurementType type, string query, Action<InstrumentLink> sendSetup)
         {
@@ -355,10 +357,10 @@ namespace Agilent.N5530S
                 link.Send("POW:RANG:AUTO " + OnOffText(IsAutoRange));
                 link.Send("POW:RANG " + Number(PowerRange));
                 sendSetup(link);
+                Poll(link, AnalyzerReported, abort.Token);
                 double value = Number(link.Query(query, abort.Token));
                 if (TuneMode == TuneMode.Auto)
                     Frequency = Number(link.Query("FREQ?"));
-                Poll(link, AnalyzerReported);
                 return value;
             });
         }

@@ -58,8 +58,11 @@ namespace MiriDex.Tests
                 measurement.TuningAuto = false;
                 measurement.TunedFrequency = 90e6;
                 Assert.Equal(MiriDexStatusBitsEnum.MiriDexStatusBitsSignalLevelLow, Reported(measurement));
+                Assert.True(measurement.Status.Value.HasFlag(MiriDexStatusBitsEnum.MiriDexStatusBitsMeasError));
                 measurement.TunedFrequency = 100e6;
                 Assert.Equal(MiriDexStatusBitsEnum.MiriDexStatusBitsClear, Reported(measurement));
+                Assert.Equal(MiriDexStatusBitsEnum.MiriDexStatusBitsMeasDone, measurement.Status.Value
+                    & (MiriDexStatusBitsEnum.MiriDexStatusBitsMeasDone | MiriDexStatusBitsEnum.MiriDexStatusBitsMeasError));
 
                 measurement.ReferenceLockEnabled = true;
                 measurement.ExternalFrequency = 5e6;

@@ -99,10 +99,11 @@ namespace Agilent.N5530S
       {
         if (newCaltable.FileLoad(fs))
         {
-          // The engine's table is replaced only when FileLoad returns true; a failed parse is
-          // silently ignored.
+          // The engine's table is replaced only when FileLoad returns true; a failed parse throws.
           meas.CalTable = newCaltable;
         }
+        else
+          throw(new Exception("File does not contain a valid calibration table"));
       }
     }
 

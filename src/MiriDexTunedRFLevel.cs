@@ -107,8 +107,9 @@ namespace Agilent.N5530S
       Result result = meas.MeasurementResult;
       if (result.ResultError)
       {
-        // On error the caller gets the INVALIDRESULT sentinel instead of an exception; check for
-        // it before using the value.
+        // On error the message is recorded and the caller gets the INVALIDRESULT sentinel instead
+        // of an exception; check for it before using the value.
+        CEnumConvert.SetMeasError(result.Exception.Message);
         return CEnumConvert.INVALIDRESULT;
       }
       return result.DerivedValue(CEnumConvert.ToIn(unit));

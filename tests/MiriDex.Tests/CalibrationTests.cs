@@ -113,7 +113,7 @@ namespace MiriDex.Tests
         }
 
         [Fact]
-        public void AFileThatIsNoTableLeavesTheTableAndAMissingOneThrows()
+        public void AFileThatIsNoTableThrowsAndLeavesTheTableAndAMissingOneThrows()
         {
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "Model=SENSOR-2\nthis is no table\n");
@@ -121,7 +121,8 @@ namespace MiriDex.Tests
             {
                 IMiriDexCalibrationTable table = rig.Measurement.Calibration.CalibrationTable;
                 table.Model = "SENSOR-1";
-                table.LoadCalibrationFile(file);
+                System.Exception error = Assert.Throws<System.Exception>(() => table.LoadCalibrationFile(file));
+                Assert.Equal("File does not contain a valid calibration table", error.Message);
                 Assert.Equal("SENSOR-1", table.Model);
                 File.Delete(file);
                 Assert.Throws<FileNotFoundException>(() => table.LoadCalibrationFile(file));

@@ -16,29 +16,29 @@ namespace Agilent.N5530S
     /// <summary>
     /// The ids step by 2 from a common base; each value must stay unique within this interface.
     /// </summary>
-    [DispId(1627521024)]
+    [DispId(0x61020000)]
     MiriDexAverageTypeEnum AverageType { get; set; }
-    [DispId(1627521026)]
+    [DispId(0x61020002)]
     int AverageCount { get; set; }
-    [DispId(1627521028)]
+    [DispId(0x61020004)]
     MiriDexAMUnitsEnum Unit { get; set; }
-    [DispId(1627521030)]
+    [DispId(0x61020006)]
     double Read();
-    [DispId(1627521032)]
+    [DispId(0x61020008)]
     void SetDefault();
-    [DispId(1627521034)]
+    [DispId(0x6102000a)]
     void Initialize();
 
     //Advanced properties
-    [DispId(1627521044)]
+    [DispId(0x61020014)]
     MiriDexDetectorTypeEnum Detector { get; set; }
-    [DispId(1627521046)]
+    [DispId(0x61020016)]
     MiriDexHighPassFilterEnum HighPassFilter { get; set; }
-    [DispId(1627521048)]
+    [DispId(0x61020018)]
     MiriDexLowPassFilterEnum LowPassFilter { get; set; }
-    [DispId(1627521056)]
+    [DispId(0x61020020)]
     double IFBandwidth { get; set; }
-    [DispId(1627521058)]
+    [DispId(0x61020022)]
     MiriDexBandwidthModeEnum BandwidthMode { get; set; }
   }
 }

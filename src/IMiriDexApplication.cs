@@ -11,17 +11,17 @@ namespace Agilent.N5530S
   Guid("45615274-8B1D-4ca1-AB99-080F8FBC34F0")]
   public interface IMiriDexApplication
   {
-    [DispId(1627521024)]
+    [DispId(0x61020000)]
     IMiriDexHardware SpectrumAnalyzer { get; }
-    [DispId(1627521025)]
+    [DispId(0x61020001)]
     IMiriDexHardware PowerMeter { get; }
-    [DispId(1627521026)]
+    [DispId(0x61020002)]
     IMiriDexMeasurement Measurement { get; }
-    [DispId(1627521028)]
+    [DispId(0x61020004)]
     string Revision { get; }
-    [DispId(1627521030)]
+    [DispId(0x61020006)]
     void SetDefault();
-    [DispId(1627521032)]
+    [DispId(0x61020008)]
     void Close();
 
   }

@@ -11,14 +11,14 @@ namespace Agilent.N5530S
     /// Calibrate waits for completion while StartCalibrate returns at once; both share the type
     /// argument.
     /// </summary>
-    [DispId(1627521024)]
+    [DispId(0x61020000)]
     void Calibrate(MiriDexCalibrationTypeEnum type);
-    [DispId(1627521026)]
+    [DispId(0x61020002)]
     void StartCalibrate(MiriDexCalibrationTypeEnum type);
     /// <summary>
-    /// The id skips 1627521028, so ids need not be continuous.
+    /// The id skips 0x61020004, so ids need not be continuous.
     /// </summary>
-    [DispId(1627521030)]
+    [DispId(0x61020006)]
     IMiriDexCalibrationTable CalibrationTable { get; }
   }
 }

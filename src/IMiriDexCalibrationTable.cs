@@ -11,25 +11,25 @@ namespace Agilent.N5530S
 
   public interface IMiriDexCalibrationTable
   {
-    [DispId(1627521024)]
+    [DispId(0x61020000)]
     string Model { get; set; }
-    [DispId(1627521026)]
+    [DispId(0x61020002)]
     string SerialNumber { get; set; }
-    [DispId(1627521028)]
+    [DispId(0x61020004)]
     string Option { get; set; }
-    [DispId(1627521030)]
+    [DispId(0x61020006)]
     string CalibrationDate { get; set; }
-    [DispId(1627521032)]
+    [DispId(0x61020008)]
     double ReferenceCalFactor { get; set; }
 
-    [DispId(1627521034)]
+    [DispId(0x6102000a)]
     void LoadCalibrationFile(string filename);
-    [DispId(1627521036)]
+    [DispId(0x6102000c)]
     void SaveCalibrationFile(string filename);
     /// <summary>
     /// Exposed as a two-dimensional double array, which COM marshals as a SAFEARRAY.
     /// </summary>
-    [DispId(1627521038)]
+    [DispId(0x6102000e)]
     double[,] CalibrationFactors { get; set; }
   }
 }

@@ -327,7 +327,7 @@ namespace Agilent.N5530S
         /// </summary>
         public void BatchMeasure(string testfile)
         {
-            ArrayList vector = new ArrayList(50);
+            ArrayList vector;
             GelatoGUI.XMLHandler handler = new GelatoGUI.XMLHandler();
             try
             {

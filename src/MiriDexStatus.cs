@@ -147,7 +147,7 @@ namespace Agilent.N5530S
         // their state.
         meas.SAPoll();
         meas.PMPoll();
-        return (MiriDexStatusBitsEnum)(myStatusEvent.Status);
+        return (MiriDexStatusBitsEnum)myStatusEvent.Status;
       }
     }
 
